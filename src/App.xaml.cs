@@ -34,6 +34,9 @@ namespace LanguageSelector
             catch (Exception ex)
             {
                 _ = LleapEventHubHandlerService.Instance().SendGenericLogEventAsync(LogLevel.Error, ex.Message, ex).Wait(timeouts.WebRequestTimeoutMs);
+
+                // No window was shown, so none closes to end the process; end it here.
+                Current.Shutdown(1);
             }
         }
 
