@@ -22,7 +22,7 @@ namespace LanguageSelector
     {
         /* Various resources */
 
-        protected const string EnglishWIthUSDrugs = "English (US drugs)";
+        protected const string EnglishWithUSDrugs = "English (US drugs)";
 
         // Gather data from all product registries
         InstallationManager Installation = InstallationManager.Instance;
@@ -80,9 +80,9 @@ namespace LanguageSelector
                     // Only these two ids show en-US as "English (US drugs)".
                     if (oneEntry.ApplicationId == "Instructor Application" || oneEntry.ApplicationId == "Language for new and converted scenarios")
                     {
-                        if (oneEntry.DefaultLanguage.Culture.Name == "en-US") oneEntry.DefaultLanguage.DisplayName = EnglishWIthUSDrugs;
-                        if (oneEntry.SelectedLanguage.Culture.Name == "en-US") oneEntry.SelectedLanguage.DisplayName = EnglishWIthUSDrugs;
-                        foreach (var lang in oneEntry.SupportedLanguages) if (lang.Culture.Name == "en-US") lang.DisplayName = EnglishWIthUSDrugs;
+                        if (oneEntry.DefaultLanguage.Culture.Name == "en-US") oneEntry.DefaultLanguage.DisplayName = EnglishWithUSDrugs;
+                        if (oneEntry.SelectedLanguage.Culture.Name == "en-US") oneEntry.SelectedLanguage.DisplayName = EnglishWithUSDrugs;
+                        foreach (var lang in oneEntry.SupportedLanguages) if (lang.Culture.Name == "en-US") lang.DisplayName = EnglishWithUSDrugs;
                     }
 
                     // Documents must be handled specially.
