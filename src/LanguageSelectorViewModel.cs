@@ -65,12 +65,12 @@ namespace LanguageSelector
                 {
                     // The first installation in enum order supplies an application's values; later
                     // ones are skipped here but still written on OK.
-                    var ifDuplicate = false;
-                    foreach (LanguageSelectionEntry entry1 in Entries)
+                    var isDuplicate = false;
+                    foreach (LanguageSelectionEntry existingEntry in Entries)
                     {
-                        if (entry1.ApplicationId == oneSubKey) { ifDuplicate = true; break; }
+                        if (existingEntry.ApplicationId == oneSubKey) { isDuplicate = true; break; }
                     }
-                    if (ifDuplicate) continue;
+                    if (isDuplicate) continue;
 
                     var supported = installation.GetProductRegistryEntry("Languages\\" + oneSubKey, "Supported");
                     var def = installation.GetProductRegistryEntry("Languages\\" + oneSubKey, "Default");
