@@ -130,7 +130,6 @@ namespace LanguageSelector
 
             // Setup for the "ALL" value.
             AllSupportedLanguages = new ObservableCollection<LanguageItem>();
-            AllSupportedLanguages.Clear();
             // Keeps the first item per culture name, e.g. two en-US items from Instructor and
             // Trend Editor become one.
             foreach (var oneInstructorSupportedLanguage in instructorSupportedLanguages)
